@@ -1,0 +1,23 @@
+using Mivetia.EasyScan.Core;
+using Mivetia.EasyScan.UI.ViewModel.Config;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Mivetia.EasyScan.UI.Views.Config
+{
+    /// <summary>
+    /// Interaction logic for ConfigView.xaml
+    /// </summary>
+    public partial class ConfigView : UserControl
+    {
+        public ConfigView()
+        {
+            InitializeComponent();
+            // Each view creates its own ConfigViewModel, replacing any DataContext it would
+            // inherit from a parent.
+            this.DataContext = new ConfigViewModel();
+        }
+
+
+    }
+}

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Mivetia.EasyScan.Expression;
 using log4net;
 using Mivetia.EasyScan.Data.Repository;
 

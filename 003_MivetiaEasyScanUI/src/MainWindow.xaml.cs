@@ -1,6 +1,3 @@
-using Mivetia.EasyScan.BL;
-using Mivetia.EasyScan.Core;
-using Mivetia.EasyScan.DAL;
 using Mivetia.EasyScan.UI.Resources.Error;
 using Mivetia.EasyScan.UI.Views.Main;
 using System;

@@ -1,4 +1,3 @@
-using Mivetia.EasyScan.DAL;
 using Mivetia.EasyScan.UI.ViewModel.MyData;
 using System;
 using System.Windows;

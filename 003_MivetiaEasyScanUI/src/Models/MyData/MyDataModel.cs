@@ -154,7 +154,7 @@ namespace Mivetia.EasyScan.UI.Models.MyData {
             set {
                 if (value != _language) {
                     _language = value;
-                    RaisePropertyChanged("Language");
+                    RaisePropertyChanged("SelectedLanguage");
                 }
             }
         }

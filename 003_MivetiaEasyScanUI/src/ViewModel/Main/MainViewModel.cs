@@ -541,23 +541,23 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
 
         private void AddJobLine(JobLine jobline)
         {
-            // Statuses without a case, like StatusOK, show an empty text.
+            // Valid lines, like statuses without a case, show an empty text.
             string stateStr = string.Empty;
             switch (jobline.Status)
             {
-                case JobLineStatus.StatusOK:
+                case JobLineStatus.Valid:
                     stateStr = string.Empty;
                     break;
-                case JobLineStatus.StatusRedundantVoucher:
+                case JobLineStatus.Redundant:
                     stateStr = Resources.Main.JobLineStatus.StatusRedundant;
                     break;
-                case JobLineStatus.StatusOutOfDateVoucher:
+                case JobLineStatus.OutOfDate:
                     stateStr = Resources.Main.JobLineStatus.StatusOutOfDate;
                     break;
-                case JobLineStatus.StatusNotManaged:
+                case JobLineStatus.NonManaged:
                     stateStr = Resources.Main.JobLineStatus.StatusNonManaged;
                     break;
-                case JobLineStatus.StatusoOpticalCodeInvalid:
+                case JobLineStatus.Invalid:
                     stateStr = Resources.Main.JobLineStatus.StatusInvalid;
                     break;
             }

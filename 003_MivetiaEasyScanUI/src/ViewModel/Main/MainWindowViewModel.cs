@@ -1,5 +1,4 @@
 using Mivetia.EasyScan.UI.Resources.Main;
-using Mivetia.EasyScan.UI.Resources.Utilities;
 
 namespace Mivetia.EasyScan.UI.ViewModel.Main
 {

@@ -5,7 +5,6 @@ using Mivetia.EasyScan.UI.Models.PDF;
 using Mivetia.EasyScan.UI.Models.Report;
 using Mivetia.EasyScan.UI.Resources.Menu;
 using Mivetia.EasyScan.UI.Resources.Report;
-using Mivetia.EasyScan.UI.ViewModel.Base;
 using Mivetia.EasyScan.UI.ViewModel.Menu;
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,6 @@ using System.Windows.Controls;
 using Mivetia.EasyScan.UI.Properties;
 using System.Windows.Documents;
 using System.Reflection;
-using Mivetia.EasyScan.UI.Resources.Common;
 
 namespace Mivetia.EasyScan.UI.ViewModel.Report
 {

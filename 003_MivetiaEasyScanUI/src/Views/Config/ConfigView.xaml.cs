@@ -1,4 +1,3 @@
-using Mivetia.EasyScan.Core;
 using Mivetia.EasyScan.UI.ViewModel.Config;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,0 +1,26 @@
+using System.IO;
+using Mivetia.EasyScan;
+using Mivetia.EasyScan.Data;
+using Xunit;
+
+namespace EasyScan.Tests
+{
+    public class SequenceManagerTests : ProfileTest
+    {
+        [Fact]
+        public void SequencesStartAtOneCountOnAndContinueAfterReopening()
+        {
+            var file = Path.Combine(ProfilePath, "EasyScan.exe.config");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n</configuration>\n");
+            var sequences = new SequenceManager(file);
+
+            Assert.Equal(1UL, sequences.GetNextValue("1001"));
+            Assert.Equal(2UL, sequences.GetNextValue("1001"));
+            Assert.Equal(1UL, sequences.GetNextValue("1002"));
+            Assert.Equal(1UL, sequences.GetNextValue(typeof(Job)));
+            Assert.Equal(2UL, sequences.GetNextValue("Mivetia.EasyScan.Job"));
+
+            Assert.Equal(3UL, new SequenceManager(file).GetNextValue("1001"));
+        }
+    }
+}

@@ -12,12 +12,12 @@ namespace Mivetia.EasyScan.UI.Helpers
     /// <summary>
     /// Fills the embedded HTML templates of a PdfType (Main, Header, Footer, Last; a missing one
     /// counts as none) with the models, writes the PDF into the current profile's folder as
-    /// &lt;PdfType&gt;_yyyyMMdd_HHmmss.pdf and opens it with the system's viewer.
+    /// &lt;PdfType&gt;_yyyyMMdd_HHmmssfff.pdf and opens it with the system's viewer.
     /// </summary>
     public class PdfHelper
     {
         private const string LicenseKeySetting = "EvoPdfLicenseKey";
-        private const string FileDateFormat = "yyyyMMdd_HHmmss";
+        private const string FileDateFormat = "yyyyMMdd_HHmmssfff";
         private const bool Landscape = false;
 
         private readonly PdfType _type;

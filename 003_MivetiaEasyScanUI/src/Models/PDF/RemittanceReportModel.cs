@@ -30,6 +30,10 @@ namespace Mivetia.EasyScan.UI.Models.PDF
 
         public string RemittanceDetailsLabel { get; set; }
 
+        public string AcceptedResultsLabel { get; set; }
+
+        public string OutOfDateResultsLabel { get; set; }
+
         /// <summary>
         /// The logo is passed as Base64 text so the template can embed it directly and no image
         /// file is read at render time.

@@ -379,7 +379,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                     ToDateSearchLabel = ReportLabels.ToDateLabel,
                     ContractTypeColumnHeader = ReportLabels.ContractTypeColumn,
                     FromDateColumnHeader = ReportLabels.FromDateColumn,
-                    ToDateColumnHeader = ReportLabels.ToDateLabel,
+                    ToDateColumnHeader = ReportLabels.ToDateColumn,
                     IdentifierColumnHeader = ReportLabels.IdentifierColumn,
                     NumberAcceptedColumnHeader = ReportLabels.NumberAcceptedColumn,
                     NumberOutOfDateColumnHeader = ReportLabels.NumberOutOfDateColumn,
@@ -434,7 +434,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
 
                 var footer = new ReportFooterModel()
                 {
-                    GeneratedAt = string.Format("{0} {1}", ReportLabels.SummaryReportDateLabel, DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture)),
+                    GeneratedAt = string.Format("{0} {1}", ReportLabels.DetailedReportFooterDateLabel, DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture)),
                     Paging = ReportLabels.DetailedReportFooterPageLabel
                 };
 
@@ -586,8 +586,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                     ).ToList();
             }
 
-            // When a contract type is chosen the user filter is skipped entirely, so a selected
-            // identifier has no effect while a contract type filter is active.
+            // A contract type keeps the lines of its master and of its other accepted products.
             if (ContractTypes[0] != _lastContractTypeFilterValue)
             {
                 // Single throws if no master voucher, or more than one, has this type code; the
@@ -601,7 +600,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                   .Where(w => int.Parse(masterVoucher.MasterVoucherType) == w.Voucher.VoucherType || masterVoucher.OtherAcceptedProducts.Any(x => int.Parse(x) == w.Voucher.VoucherType))
                   .ToList();
             }
-            else if (Identifiers[0] != _lastUserFilterValue
+            if (Identifiers[0] != _lastUserFilterValue
                   && Identifiers[1] != _lastUserFilterValue )
             {
                 joblines = joblines

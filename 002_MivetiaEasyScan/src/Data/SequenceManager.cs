@@ -24,20 +24,8 @@ namespace Mivetia.EasyScan.Data
         #endregion
 
         #region Constructor
-        /// <summary>
-        /// Uses the program's configuration file.
-        /// </summary>
-        public SequenceManager()
-            : this(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile)
-        {
-        }
-
         public SequenceManager(string configurationFile)
         {
-            if (String.IsNullOrEmpty(configurationFile))
-            {
-                throw new ArgumentNullException("configurationFile");
-            }
             _configurationFile = configurationFile;
         }
         #endregion
@@ -46,11 +34,6 @@ namespace Mivetia.EasyScan.Data
 
         public ulong GetNextValue(string key)
         {
-            if (String.IsNullOrEmpty(key))
-            {
-                throw new ArgumentNullException("key");
-            }
-
             lock (sync)
             {
                 // The file is opened again on each call, so values saved by another manager are
@@ -85,10 +68,6 @@ namespace Mivetia.EasyScan.Data
 
         public ulong GetNextValue(Type type)
         {
-            if (type == null)
-            {
-                throw new ArgumentNullException("type");
-            }
             return GetNextValue(type.FullName);
         }
 

@@ -12,6 +12,7 @@ using Mivetia.EasyScan.UI.Helpers;
 using Mivetia.EasyScan.UI.Models.PDF;
 using Mivetia.EasyScan.UI.Resources.Remittance;
 using Mivetia.EasyScan.UI.ViewModel.Menu;
+using Mivetia.EasyScan.UI.ViewModel.Report;
 using ZXing;
 using ZXing.Common;
 
@@ -87,15 +88,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
 
             this.RefreshMenu();
 
-            try
-            {
-                _masterVouchersAvailable = _masterVouchers.GetMasterVouchersForJobLines(_job.GetAcceptedJobLines()).ToList();
-            }
-            catch (Exception e)
-            {
-                _masterVouchersAvailable = new List<MasterVoucher>();
-                this.HandleException(e);
-            }
+            _masterVouchersAvailable = _masterVouchers.GetMasterVouchersForJobLines(_job.GetAcceptedJobLines()).ToList();
 
             var contractTypes = _masterVouchersAvailable
               .Select(x => GetContractTypeText(x))
@@ -185,13 +178,13 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
                 var outOfDateJobLines = jobLines.Where(x => x.Status == JobLineStatus.OutOfDate).ToList();
 
                 var affiliateNumber = _company.Contracts.First(x => x.AcceptedVoucherType == masterVoucher.MasterVoucherType).Id;
-                var sequenceId = new SequenceManager().GetNextValue(affiliateNumber).ToString(CultureInfo.InvariantCulture);
+                var sequenceId = new SequenceManager(ConfigurationHelper.ConfigurationFile).GetNextValue(affiliateNumber).ToString(CultureInfo.InvariantCulture);
 
                 var pdfModel = new RemittanceReportModel()
                 {
                     HeaderTitle = RemittanceLabels.HeaderTitle,
                     HeaderContractType = GetContractTypeText(masterVoucher),
-                    LogoBase64Source = GetMivetiaLogoBase64(),
+                    LogoBase64Source = ReportViewModel.GetMivetiaLogoBase64(),
                     AffiliateNumberCellHeader = RemittanceLabels.AffiliateNumberCellHeader,
                     RemittanceNumberColumnHeader = RemittanceLabels.RemittanceNumberColumnHeader,
                     SequenceIdColumnHeader = RemittanceLabels.SequenceIdColumnHeader,
@@ -210,7 +203,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
                     // Both lists are sent with the slip, so the totals count the out-of-date vouchers
                     // too.
                     TotalVoucherText = jobLines.Count.ToString(CultureInfo.InvariantCulture),
-                    TotalAmountText = GetCurrencyValueAsString(GetAmount(jobLines)),
+                    TotalAmountText = ReportViewModel.GetCurrencyValueAsString(GetAmount(jobLines)),
                     CompanyDetailsText = GetCompanyDetails(),
                     AcceptedResults = GetResults(acceptedJobLines),
                     OutOfDateResults = GetResults(outOfDateJobLines)
@@ -264,8 +257,8 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
               .Select(x => new RemittanceResultModel()
               {
                   Number = x.Count().ToString(CultureInfo.InvariantCulture),
-                  Value = GetCurrencyValueAsString(x.Key),
-                  Amount = GetCurrencyValueAsString(GetAmount(x))
+                  Value = ReportViewModel.GetCurrencyValueAsString(x.Key),
+                  Amount = ReportViewModel.GetCurrencyValueAsString(GetAmount(x))
               })
               .ToList();
         }
@@ -306,32 +299,6 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
 
                 return string.Format("{0}{1}", Base64PngPrefix, Convert.ToBase64String(stream.ToArray()));
             }
-        }
-
-        /// <summary>
-        /// Empty when the program embeds no logo.
-        /// </summary>
-        private string GetMivetiaLogoBase64()
-        {
-            var logoResourceName = this.GetType().Assembly.GetManifestResourceNames().FirstOrDefault(x => x.EndsWith("mivetia_logo.png"));
-
-            if (logoResourceName == null)
-            {
-                return string.Empty;
-            }
-
-            using (var resourceStream = this.GetType().Assembly.GetManifestResourceStream(logoResourceName))
-            using (var stream = new MemoryStream())
-            {
-                resourceStream.CopyTo(stream);
-
-                return string.Format("{0}{1}", Base64PngPrefix, Convert.ToBase64String(stream.ToArray()));
-            }
-        }
-
-        private string GetCurrencyValueAsString(double value)
-        {
-            return string.Format(CultureInfo.GetCultureInfo("fr-FR"), "{0:0.00}", value);
         }
 
         private void RefreshMenu()

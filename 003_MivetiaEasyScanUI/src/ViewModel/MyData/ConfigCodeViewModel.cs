@@ -62,16 +62,18 @@ namespace Mivetia.EasyScan.UI.ViewModel.MyData
                         switch (configurationCode.OperationType)
                         {
                             case ConfigurationCodeType.AddContract:
+                                var contracts = _myDataViewModel.MyDataModel.Contracts;
                                 // The contract is added only when neither its voucher type
-                                // (Param2) nor its Id (Param1) is already present. When both
+                                // (Param2) nor its Id (Param1) is already on the screen's list,
+                                // which holds the saved contracts and those added since. When both
                                 // clash, the Id message is the one reported.
-                                if (_company.Contracts.Where(x => x.AcceptedVoucherType == configurationCode.Param2).Count() == 0
-                                    && _company.Contracts.Where(x => x.Id == configurationCode.Param1).Count() == 0)
+                                if (contracts.Where(x => x.Type == configurationCode.Param2).Count() == 0
+                                    && contracts.Where(x => x.Number == configurationCode.Param1).Count() == 0)
                                 {
                                     resultMessage = ConfigCodeResources.CodeCorrect;
                                     _myDataViewModel.AddContract(configurationCode.Param1, configurationCode.Param2);
                                 }
-                                else if (_company.Contracts.Where(x => x.Id == configurationCode.Param1).Count() > 0)
+                                else if (contracts.Where(x => x.Number == configurationCode.Param1).Count() > 0)
                                 {
                                     resultMessage = ConfigCodeResources.CodeAffiliateAlreadyExists;
                                 }

@@ -697,13 +697,13 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
             return result;
         }
 
-        private string GetMivetiaLogoBase64()
+        internal static string GetMivetiaLogoBase64()
         {
             // Single requires exactly one embedded resource ending in this name; otherwise it
             // throws.
-            var logoResourceName = this.GetType().Assembly.GetManifestResourceNames().Where(x => x.EndsWith("mivetia_logo.png")).Single();
+            var logoResourceName = typeof(ReportViewModel).Assembly.GetManifestResourceNames().Where(x => x.EndsWith("mivetia_logo.png")).Single();
 
-            using (var resourceStream = this.GetType().Assembly.GetManifestResourceStream(logoResourceName))
+            using (var resourceStream = typeof(ReportViewModel).Assembly.GetManifestResourceStream(logoResourceName))
             {
                 byte[] bytes = new byte[resourceStream.Length];
                 // A single Read is assumed to fill the buffer with the whole resource.
@@ -713,14 +713,14 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
             }
         }
 
-        private string GetCurrencyValueAsString(double value)
+        internal static string GetCurrencyValueAsString(double value)
         {
             // Amounts always use a comma decimal separator and two decimals, e.g. 7.5 becomes
             // "7,50", whatever the UI culture.
             return string.Format(CultureInfo.GetCultureInfo("fr-FR"), "{0:0.00}", value);
         }
 
-        private string GetCurrencyValueAsString(decimal value)
+        private static string GetCurrencyValueAsString(decimal value)
         {
             return string.Format(CultureInfo.GetCultureInfo("fr-FR"), "{0:0.00}", value);
         }

@@ -12,8 +12,8 @@ namespace EasyScan.Tests
         {
             var otherFolder = Path.Combine(ProfilePath, "other");
             ConfigurationHelper.AddProfile("other");
+            SetSetting("other.SaveFolderPath", otherFolder);
             ConfigurationHelper.SetCurrentProfile("other");
-            ConfigurationHelper.SaveFolderPath = otherFolder;
             ConfigurationHelper.MonthBeforeDelete = 6;
             ConfigurationHelper.IncrementExtensionNumber();
 

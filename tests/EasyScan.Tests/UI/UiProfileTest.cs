@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.IO;
 using Mivetia.EasyScan.UI.Helpers;
 using Mivetia.EasyScan.UI.ViewModel;
@@ -23,6 +24,19 @@ namespace EasyScan.Tests
             ConfigurationHelper.SetCurrentProfile(Profile);
             LocalizedModelBase<object>.ChangeLanguage("en");
             TestSupport.AddContract(ContractId, "01");
+        }
+
+        /// <summary>
+        /// Writes a setting into the test's configuration file, e.g. a profile's save folder before
+        /// the profile is selected.
+        /// </summary>
+        protected static void SetSetting(string key, string value)
+        {
+            var configuration = ConfigurationManager.OpenMappedExeConfiguration(
+                new ExeConfigurationFileMap { ExeConfigFilename = ConfigurationHelper.ConfigurationFile },
+                ConfigurationUserLevel.None);
+            configuration.AppSettings.Settings.Add(key, value);
+            configuration.Save(ConfigurationSaveMode.Modified);
         }
     }
 }

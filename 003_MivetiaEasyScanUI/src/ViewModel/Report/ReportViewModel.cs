@@ -93,7 +93,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
             var fromDates = _job.GetAcceptedJobLines()
               .Select(x => x.Date.ToString(DateFormat, CultureInfo.InvariantCulture))
               .Distinct()
-              .OrderBy(x => x)
+              .OrderBy(x => DateTime.ParseExact(x, DateFormat, CultureInfo.InvariantCulture))
               .ToList();
 
             FromDates = new ObservableCollection<string>(fromDates);
@@ -315,6 +315,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                           TotalOutOfDate = GetTotalOutOfDate(x),
                           AmountOutOfDate = GetAmountOutOfDate(x)
                       })
+                      .OrderBy(x => x.UserName)
                       .ToList();
 
                     foreach (var groupJobLineByUser in groupJobLinesByUser)

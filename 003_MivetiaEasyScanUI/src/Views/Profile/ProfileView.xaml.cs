@@ -1,4 +1,3 @@
-using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Mivetia.EasyScan.UI.Models.Profile;
@@ -21,16 +20,13 @@ namespace Mivetia.EasyScan.UI.Views.Profile
         }
 
         /// <summary>
-        /// The name also names the profile's folder and is stored in a ';'-separated list, so
-        /// those characters, blank names and existing names are refused.
+        /// The profiles are stored as a ';'-separated list, so a name holding ';' is refused, as
+        /// is a blank one.
         /// </summary>
         private void AddProfile_Click(object sender, RoutedEventArgs e)
         {
             var name = NewProfileName.Text.Trim();
-            if (name.Length == 0
-                || name.Contains(";")
-                || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0
-                || _profileModel.Profiles.Contains(name))
+            if (name.Length == 0 || name.Contains(";"))
             {
                 return;
             }

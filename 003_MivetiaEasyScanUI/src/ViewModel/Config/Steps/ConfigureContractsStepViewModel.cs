@@ -103,24 +103,12 @@ namespace Mivetia.EasyScan.UI.ViewModel.Config.Steps
         }
 
         /// <summary>
-        /// The company file is read back only with contracts of a known voucher type.
+        /// The company file is read back only with contracts of a master voucher type (the start
+        /// loads the master list).
         /// </summary>
         private bool IsMasterVoucherType(string voucherType)
         {
-            var masterVouchers = MasterVouchersCollection.Instance;
-            try
-            {
-                if (!masterVouchers.IsLoaded)
-                {
-                    masterVouchers.Load();
-                }
-            }
-            catch (Exception ex)
-            {
-                HandleException(ex);
-                return false;
-            }
-            return masterVouchers.MasterVouchers.Any(x => x.MasterVoucherType == voucherType);
+            return MasterVouchersCollection.Instance.MasterVouchers.Any(x => x.MasterVoucherType == voucherType);
         }
     }
 }

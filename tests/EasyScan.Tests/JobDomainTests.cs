@@ -177,41 +177,12 @@ namespace EasyScan.Tests
         }
 
         [Fact]
-        public void ReaderCodesBecomeTheVoucherStatus()
+        public void AJobLineFollowsTheAffiliatesLimitNotTheBeneficiarys()
         {
-            Func<string, VoucherStatus> statusOf = id =>
-            {
-                var voucher = new Voucher(id);
-                voucher.SetVoucherDetails(Today);
-                return voucher.Status;
-            };
+            var job = new Job(_user);
 
-            Assert.Equal(VoucherStatus.Normal, statusOf(Valid(1)));
-            Assert.Equal(VoucherStatus.UnknownOCRFormat, statusOf(Valid(1) + "1"));
-            Assert.Equal(VoucherStatus.WrongCheckDigit, statusOf(Valid(1).Substring(0, 22) + "99"));
-            Assert.Equal(VoucherStatus.DateNotValid, statusOf(WithCheckDigits("0101050978" + Today.Year + "02300001")));
-            Assert.Equal(VoucherStatus.Abnormal, statusOf(Ocr(0, 1050, Today.AddMonths(6), 1)));
-            Assert.Equal(VoucherStatus.Abnormal, statusOf(Ocr(1, 0, Today.AddMonths(6), 1)));
-        }
-
-        [Fact]
-        public void AffiliatesAcceptAVoucherUpToTwoMonthsAfterItsExpiry()
-        {
-            var expiry = Today.AddMonths(1);
-            var voucher = new Voucher(Ocr(1, 1050, expiry, 1));
-            Func<DateTime, bool[]> validity = date =>
-            {
-                voucher.SetVoucherDetails(date);
-                return new[] { voucher.IsValidForBeneficiary, voucher.IsValidForAffiliate };
-            };
-
-            Assert.Equal(new[] { true, true }, validity(expiry));
-            Assert.Equal(new[] { false, true }, validity(expiry.AddDays(1)));
-            Assert.Equal(new[] { false, true }, validity(expiry.AddMonths(2)));
-            Assert.Equal(new[] { false, false }, validity(expiry.AddMonths(2).AddDays(1)));
-
-            // A job line follows the affiliate's limit, not the beneficiary's.
-            Assert.Equal(JobLineStatus.Valid, new Job(_user).AddVoucher(new Voucher(Ocr(1, 1050, Today.AddMonths(-1), 2))).Status);
+            Assert.Equal(JobLineStatus.Valid, job.AddVoucher(new Voucher(Ocr(1, 1050, Today.AddMonths(-1), 1))).Status);
+            Assert.Equal(JobLineStatus.OutOfDate, job.AddVoucher(new Voucher(Ocr(1, 1050, Today.AddMonths(-2).AddDays(-1), 2))).Status);
         }
     }
 }

@@ -58,7 +58,7 @@ namespace EasyScan.Tests
         /// <summary>
         /// Appends the two check digits (the 22 digits modulo 97).
         /// </summary>
-        public static string WithCheckDigits(string digits)
+        private static string WithCheckDigits(string digits)
         {
             int rest = 0;
             foreach (char digit in digits)

@@ -292,12 +292,13 @@ namespace EvoHtmlToPdfExtension
         )
         {
             // Returns the template unchanged when it is blank or the model is null. Tokens are
-            // written in square brackets, for example "[Name]" or "[Items[0].Title]". Passes
+            // written in square brackets, for example "[Name]" or "[Items[0].Title]"; a token may
+            // hold bracketed indexes, so its content runs to the bracket that closes it. Passes
             // repeat until no tokens remain or a pass leaves the token count unchanged, so tokens
             // that nothing resolves still end the loop.
             if (!string.IsNullOrWhiteSpace(template) && model != null)
             {
-                var contentRegex = new Regex(@"\[(?<content>.*?)\]");
+                var contentRegex = new Regex(@"\[(?<content>[^\[\]]*(?:\[[^\[\]]*\][^\[\]]*)*)\]");
                 bool doWhile = false;
                 int matchesCount = 0;
                 while (!doWhile)
@@ -346,13 +347,13 @@ namespace EvoHtmlToPdfExtension
                                 StringBuilder sb = new StringBuilder();
 
                                 // The sub-template is repeated only when the value implements the
-                                // generic IList<>. For any other value the builder stays empty and
-                                // the whole section is replaced by nothing.
+                                // generic IList<>. For any other value, or null, the builder stays
+                                // empty and the whole section is replaced by nothing.
                                 var rawCollectionValue = FollowPropertyPath(model, key);
                                 foreach (
-                                    Type interfaceType in rawCollectionValue
-                                        .GetType()
-                                        .GetInterfaces()
+                                    Type interfaceType in rawCollectionValue == null
+                                        ? Type.EmptyTypes
+                                        : rawCollectionValue.GetType().GetInterfaces()
                                 )
                                 {
                                     if (

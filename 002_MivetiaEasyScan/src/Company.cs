@@ -71,8 +71,8 @@ namespace Mivetia.EasyScan
         }
 
         /// <summary>
-        /// Runs this() first so lists exist, then overwrites every public property from the
-        /// serialized data, including IsLoaded being read-only and skipped by SetValue rules.
+        /// Runs this() first so lists exist, then overwrites every public property that has a setter
+        /// from the serialized data; the read-only IsLoaded is skipped.
         /// </summary>
         protected Company(SerializationInfo info, StreamingContext context)
             : this()
@@ -86,7 +86,7 @@ namespace Mivetia.EasyScan
 
             PropertyInfo[] properties = this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
-            foreach (var currentProperty in properties)
+            foreach (var currentProperty in properties.Where(x => x.CanWrite))
             {
                 currentProperty.SetValue(this, info.GetValue(currentProperty.Name, currentProperty.PropertyType), null);
             }
@@ -167,10 +167,10 @@ namespace Mivetia.EasyScan
             User aux;
             // Username matching ignores case; an unknown name creates and adds a new user, so this
             // lookup never returns null.
-            if (_company.Users.FirstOrDefault(x => x.UserName.ToLower() == username.ToLower()) != null)
+            if (Users.FirstOrDefault(x => x.UserName.ToLower() == username.ToLower()) != null)
             {
                 // Single throws if two users differ only by case.
-                aux = _company.Users.Where(w => w.UserName.ToLower() == username.ToLower()).Single();
+                aux = Users.Where(w => w.UserName.ToLower() == username.ToLower()).Single();
             }
             else
             {

@@ -109,11 +109,9 @@ namespace Mivetia.EasyScan
                     propertyInfo.SetValue(this, info.GetValue(propertyInfo.Name, propertyInfo.PropertyType), null);
                 }
                     // That is a specific case where the setter method is null.
-                catch (ArgumentException ex)
+                catch (ArgumentException)
                 {
-                    // Matches the exception text, so this only works while the runtime message is
-                    // this English wording.
-                    if (!ex.Message.Equals("Property set method not found."))
+                    if (propertyInfo.CanWrite)
                     {
                         throw;
                     }

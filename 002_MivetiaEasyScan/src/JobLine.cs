@@ -107,8 +107,8 @@ namespace Mivetia.EasyScan
                 log.Error(sb.ToString());
             }
 
-            // Voucher and User must be set; a null one throws here instead of being reported.
-            var voucherResults = Voucher.Validate();
+            // A missing Voucher or User is reported as a message.
+            var voucherResults = Voucher != null ? Voucher.Validate() : new List<string> { string.Format(Errors.EntityCantBeNull, typeof(Voucher).Name) };
 
             if (voucherResults.Count != 0)
             {
@@ -116,7 +116,7 @@ namespace Mivetia.EasyScan
             }
 
             // User errors are added after voucher errors, so messages keep that order.
-            var userResults = User.Validate();
+            var userResults = User != null ? User.Validate() : new List<string> { Errors.JobUserIsNullOrInvalid };
 
             if (userResults.Count != 0)
             {

@@ -72,8 +72,8 @@ namespace Mivetia.EasyScan
         }
 
         /// <summary>
-        /// Restores every public instance property by name, so each one written by GetObjectData
-        /// must be readable here with the same type.
+        /// Restores every public instance property that has a setter by name, so each one written
+        /// by GetObjectData must be readable here with the same type.
         /// </summary>
         protected MasterVouchersCollection(SerializationInfo info, StreamingContext context)
             : this()
@@ -87,7 +87,7 @@ namespace Mivetia.EasyScan
 
             PropertyInfo[] properties = this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
-            foreach (PropertyInfo property in properties)
+            foreach (PropertyInfo property in properties.Where(x => x.CanWrite))
             {
                 property.SetValue(this, info.GetValue(property.Name, property.PropertyType), null);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using Mivetia.EasyScan;
 using Mivetia.EasyScan.Data;
 using Mivetia.EasyScan.Data.Repository;
@@ -129,6 +130,37 @@ namespace EasyScan.Tests
             Assert.Equal(JobLineStatus.Valid, otherProduct.Status);
             var covering = MasterVouchersCollection.Instance.GetMasterVouchersForJobLines(job.GetAcceptedJobLines());
             Assert.Equal(new[] { "08", "01" }, covering.Select(x => x.MasterVoucherType));
+        }
+
+        [Fact]
+        public void TheCompanyTheMasterListAndAJobSurviveSerialization()
+        {
+            AddContract("1001", "01");
+            Company.Instance.Name = "Corner Bakery";
+            var job = new Job(Company.Instance.GetUser("anna"));
+            job.AddVoucher(new Voucher(Ocr(1, 1050, Expiry, 1)));
+
+            var company = RoundTrip(Company.Instance);
+            var masters = RoundTrip(MasterVouchersCollection.Instance);
+            var copy = RoundTrip(job);
+
+            Assert.True(company.IsLoaded);
+            Assert.Equal("Corner Bakery", company.Name);
+            Assert.Equal(new[] { "1001:01" }, company.Contracts.Select(x => x.Id + ":" + x.AcceptedVoucherType));
+            Assert.True(masters.IsLoaded);
+            Assert.Equal(12, masters.MasterVouchers.Count);
+            Assert.Equal(1, copy.VoucherAccepted);
+        }
+
+        private static T RoundTrip<T>(T value)
+        {
+            var formatter = new BinaryFormatter();
+            using (var stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, value);
+                stream.Position = 0;
+                return (T)formatter.Deserialize(stream);
+            }
         }
 
         [Fact]

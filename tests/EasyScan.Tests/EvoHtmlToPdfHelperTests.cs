@@ -88,6 +88,25 @@ namespace EasyScan.Tests
             Assert.Contains($"Page : {expectedPages} / {expectedPages}", pdf);
         }
 
+        [Fact]
+        public void IndexedTokensReadListsAndDictionariesAndANullListEmptiesItsSection()
+        {
+            var report = new ReportModel
+            {
+                Title = "Indexed",
+                Tags = new List<string> { "zero", "one" },
+                Labels = new Dictionary<string, string> { { "city", "Lyon" } }
+            };
+            string path = Path.Combine(folder, "indexed.pdf");
+
+            helper.GeneratePdfFromHtmlTemplate(path, "<p>Tag [Tags[1]] in [Labels[city]]</p>" + MainTemplate,
+                HeaderTemplate, FooterTemplate, report, header, footer, false);
+
+            string pdf = ReadLatin1(path);
+            Assert.Contains("Tag one in Lyon", pdf);
+            Assert.DoesNotContain("Result", pdf);
+        }
+
         private static List<ResultModel> Results(int count)
         {
             return Enumerable.Range(1, count)
@@ -109,6 +128,8 @@ namespace EasyScan.Tests
         {
             public string Title { get; set; }
             public List<ResultModel> Results { get; set; }
+            public List<string> Tags { get; set; }
+            public Dictionary<string, string> Labels { get; set; }
         }
 
         public class ResultModel

@@ -3,7 +3,10 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Mivetia.EasyScan;
+using Mivetia.EasyScan.Data;
+using Mivetia.EasyScan.Data.Repository;
 using Mivetia.EasyScan.Exceptions;
+using Mivetia.EasyScan.Resources;
 using Xunit;
 using static EasyScan.Tests.TestSupport;
 
@@ -136,6 +139,29 @@ namespace EasyScan.Tests
             Assert.Equal(EasyScanExceptionType.Warning, refused.Type);
             Assert.Contains(closedName, refused.Message);
             Assert.Equal(1, next.VoucherRead);
+        }
+
+        [Fact]
+        public void ARefusedCloseLeavesTheRepositoryOnTheCurrentJobFile()
+        {
+            new Job(_user).Close();
+            var repository = new JobRepository(null);
+            var job = new Job(_user);
+            job.AddVoucher(new Voucher(Valid(1)));
+            Assert.Throws<EasyScanException>(() => repository.Close(job));
+
+            var moved = Path.Combine(ProfilePath, "moved");
+            Config.Default.ProfilePath = moved;
+            repository.Save(job);
+
+            Assert.True(File.Exists(Path.Combine(moved, "CurJob.dat")));
+        }
+
+        [Fact]
+        public void AJobLineWithoutVoucherOrUserReportsBoth()
+        {
+            Assert.Equal(new[] { string.Format(Errors.EntityCantBeNull, "Voucher"), Errors.JobUserIsNullOrInvalid },
+                         new JobLine().Validate());
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.IO;
 using Mivetia.EasyScan;
 using Mivetia.EasyScan.Data;
+using Mivetia.EasyScan.Section;
 using Xunit;
 
 namespace EasyScan.Tests
@@ -21,6 +22,20 @@ namespace EasyScan.Tests
             Assert.Equal(2UL, sequences.GetNextValue("Mivetia.EasyScan.Job"));
 
             Assert.Equal(3UL, new SequenceManager(file).GetNextValue("1001"));
+        }
+
+        [Fact]
+        public void ASequenceIsRemovedFromItsCollection()
+        {
+            var sequences = new SequenceElementCollection();
+            var first = new SequenceElement { Name = "1001" };
+            sequences.Add(first);
+            sequences.Add(new SequenceElement { Name = "1002" });
+
+            sequences.Remove(first);
+
+            Assert.Null(sequences["1001"]);
+            Assert.NotNull(sequences["1002"]);
         }
     }
 }

@@ -60,7 +60,7 @@ namespace Mivetia.EasyScan.Section
 
         public void Remove(SequenceElement item)
         {
-            BaseRemove((object)item);
+            BaseRemove(GetElementKey(item));
         }
 
         public void RemoveAt(int index)

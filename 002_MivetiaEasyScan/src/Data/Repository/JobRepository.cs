@@ -264,9 +264,10 @@ namespace Mivetia.EasyScan.Data.Repository
             }
             else
             {
-                // FileName is not reset on this path; it still holds the dated name when the
-                // exception is thrown.
-                throw new EasyScanException(string.Format(Mivetia.EasyScan.Resources.Errors.CloseJobExists, FileName), EasyScanExceptionType.Warning);
+                // FileName is reset here too, so later saves keep going to the current batch file.
+                var message = string.Format(Mivetia.EasyScan.Resources.Errors.CloseJobExists, FileName);
+                FileName = DefaultFileName;
+                throw new EasyScanException(message, EasyScanExceptionType.Warning);
             }
 
             FileName = DefaultFileName;

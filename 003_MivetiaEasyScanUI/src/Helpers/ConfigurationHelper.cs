@@ -130,8 +130,8 @@ namespace Mivetia.EasyScan.UI.Helpers
 
         private static int GetNumber(string key, int defaultValue)
         {
-            var value = GetValue(key);
-            return value == null ? defaultValue : int.Parse(value, CultureInfo.InvariantCulture);
+            int number;
+            return int.TryParse(GetValue(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out number) ? number : defaultValue;
         }
 
         private static Configuration OpenConfiguration()

@@ -135,6 +135,18 @@ namespace EasyScan.Tests
         }
 
         [Fact]
+        public void ClosingWithAnUnreadableMonthsSettingStillSaves()
+        {
+            SetSetting(Profile + ".MonthBeforeDelete", "six");
+            var myData = new MyDataViewModel(_main);
+            myData.MyDataModel.Name = "Corner shop";
+
+            myData.WindowClosingCommand.Execute(null);
+
+            Assert.Equal("Corner shop", CompanyRows(ProfilePath).Single()[1]);
+        }
+
+        [Fact]
         public void AnAddedProfileIsListedAndSelectingItSwitchesTheProfileFolder()
         {
             // A new profile's save folder defaults to the user's documents; it is given one in
@@ -159,7 +171,10 @@ namespace EasyScan.Tests
         public void ChoosingSpanishShowsTheSpanishLabelsAndIsRemembered()
         {
             var myData = new MyDataViewModel(_main);
+            var changed = new List<string>();
+            myData.MyDataModel.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
             myData.MyDataModel.SelectedLanguage = "Español";
+            Assert.Equal(new[] { "SelectedLanguage" }, changed);
 
             try
             {

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Mivetia.EasyScan.UI.Helpers;
 using Mivetia.EasyScan.UI.ViewModel.Main;
 using Mivetia.EasyScan.UI.ViewModel.Report;
@@ -114,8 +115,7 @@ namespace EasyScan.Tests
 
             var rows = SearchAll(report, report.Identifiers[1]);
 
-            // The group rows carry the bare type code where the per-user rows carry "01 - Meal voucher".
-            Assert.Equal(new[] { "01|All (grouped)|3|18,00|1|7,00", "12|All (grouped)|1|3,00|0|0,00" }, rows);
+            Assert.Equal(new[] { Meal + "|All (grouped)|3|18,00|1|7,00", Transport + "|All (grouped)|1|3,00|0|0,00" }, rows);
         }
 
         [Fact]
@@ -125,7 +125,7 @@ namespace EasyScan.Tests
 
             Assert.Equal(new[] { Meal + "|anna|1|10,50|1|7,00" },
                          Search(report, "anna", Meal, report.FromDates[0], report.ToDates[0]));
-            Assert.Equal(new[] { "12|All (grouped)|1|3,00|0|0,00" },
+            Assert.Equal(new[] { Transport + "|All (grouped)|1|3,00|0|0,00" },
                          Search(report, report.Identifiers[1], Transport, report.FromDates[0], report.ToDates[0]));
         }
 
@@ -160,6 +160,8 @@ namespace EasyScan.Tests
             {
                 Assert.Contains(text, summary);
             }
+            // "To:" labels the search's end date only; its column reads "To".
+            Assert.Equal(1, Regex.Matches(summary, "To:").Count);
 
             // The detailed report's accepted amount counts out-of-date vouchers too: anna's 01 is 17,50.
             var detailed = PdfText("DetailedReport_*.pdf");

@@ -63,8 +63,8 @@ namespace Mivetia.EasyScan.UI.ViewModel.MyData
 
             try
             {
-                // A missing or unreadable setting is ignored and leaves the value at 0, which lies
-                // outside the 3 to 12 range offered by Months.
+                // A configuration that can't be read is ignored and leaves the value at 0, which
+                // lies outside the 3 to 12 range offered by Months.
                 monthBeforeDelete = Helpers.ConfigurationHelper.MonthBeforeDelete;
             }
             catch

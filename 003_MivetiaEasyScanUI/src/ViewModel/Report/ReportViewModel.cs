@@ -336,7 +336,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                 {
                     ReportModel.Results.Add(
                       new ResultModel()
-                        .SetProperty(x => x.ContractType, masterVoucher.MasterVoucherType)
+                        .SetProperty(x => x.ContractType, string.Format(ReportLabels.ContractTypeFormat, masterVoucher.MasterVoucherType, masterVoucher.MasterVoucherName))
                         .SetProperty(x => x.FromDate, ReportModel.FromDate)
                         .SetProperty(x => x.ToDate, ReportModel.ToDate)
                         .SetProperty(x => x.Identifier, ReportLabels.IdentifierGroupText)
@@ -358,12 +358,10 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
 
         private void PrintSummaryReportAction()
         {
-            // Guards against a second print starting while one is in progress; the flag is cleared
-            // even after a failure because the exception is caught.
+            // Guards against a second print starting while one is in progress; the flag is set once
+            // the models are built and cleared even after a failure because the exception is caught.
             if (!_isPrinting)
             {
-                _isPrinting = true;
-
                 var footer = new ReportFooterModel()
                 {
                     GeneratedAt = string.Format("{0} {1}", ReportLabels.SummaryReportDateLabel, DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture)),
@@ -405,6 +403,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                       .ToList()
                 };
 
+                _isPrinting = true;
                 try
                 {
                     var pdfHelper = new PdfHelper(PdfType.SummaryReport);
@@ -431,8 +430,6 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
         {
             if (!_isPrinting)
             {
-                _isPrinting = true;
-
                 var footer = new ReportFooterModel()
                 {
                     GeneratedAt = string.Format("{0} {1}", ReportLabels.DetailedReportFooterDateLabel, DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture)),
@@ -459,6 +456,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                     Results = GetListDetailedResultModel()
                 };
 
+                _isPrinting = true;
                 try
                 {
                     var pdfHelper = new PdfHelper(PdfType.DetailedReport);

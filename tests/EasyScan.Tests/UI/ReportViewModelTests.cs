@@ -161,7 +161,7 @@ namespace EasyScan.Tests
                 Assert.Contains(text, summary);
             }
             // "To:" labels the search's end date only; its column reads "To".
-            Assert.Equal(1, Regex.Matches(summary, "To:").Count);
+            Assert.Single(Regex.Matches(summary, "To:"));
 
             // The detailed report's accepted amount counts out-of-date vouchers too: anna's 01 is 17,50.
             var detailed = PdfText("DetailedReport_*.pdf");

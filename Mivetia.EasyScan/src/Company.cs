@@ -164,22 +164,22 @@ namespace Mivetia.EasyScan
 
         public User GetUser(string username)
         {
-            User aux;
+            User user;
             // Username matching ignores case; an unknown name creates and adds a new user, so this
             // lookup never returns null.
             if (Users.FirstOrDefault(x => x.UserName.ToLower() == username.ToLower()) != null)
             {
                 // Single throws if two users differ only by case.
-                aux = Users.Where(w => w.UserName.ToLower() == username.ToLower()).Single();
+                user = Users.Where(w => w.UserName.ToLower() == username.ToLower()).Single();
             }
             else
             {
-                aux = new User();
-                aux.UserName = username;
-                AddUser(aux);
+                user = new User();
+                user.UserName = username;
+                AddUser(user);
             }
 
-            return aux;
+            return user;
 
         }
 

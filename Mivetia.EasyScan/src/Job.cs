@@ -528,8 +528,8 @@ namespace Mivetia.EasyScan
             // More validations, hardly to happen. (Dll error on validation will be catch.)
             if (voucher.Validate().Count != 0)
             {
-                const string msg2 = "Try to add invalid voucher to job. ";
-                log.Debug(msg2);
+                const string msg = "Try to add invalid voucher to job. ";
+                log.Debug(msg);
                 return;
             }
             log.DebugFormat("Set status of the voucher to {0}", voucher.Status);
@@ -618,9 +618,9 @@ namespace Mivetia.EasyScan
 
                     // A type is also managed when a master accepted by a contract lists it among
                     // its other products; the master type alone does not qualify here.
-                    var accceptedVouchers = masters.SelectMany(x => x.OtherAcceptedProducts).Distinct();
+                    var acceptedVouchers = masters.SelectMany(x => x.OtherAcceptedProducts).Distinct();
 
-                    isManaged = accceptedVouchers.Any(x => int.Parse(x) == voucherType);
+                    isManaged = acceptedVouchers.Any(x => int.Parse(x) == voucherType);
 
                 }
 

@@ -21,8 +21,7 @@ namespace Mivetia.EasyScan.Section
         {
             get
             {
-                ConfigurationPropertyCollection p = new ConfigurationPropertyCollection();
-                return p;
+                return new ConfigurationPropertyCollection();
             }
         }
 
@@ -30,9 +29,9 @@ namespace Mivetia.EasyScan.Section
         /// <summary>
         /// Looks up by the "name" key; returns null when no element has that name.
         /// </summary>
-        public new SequenceElement this[string nom]
+        public new SequenceElement this[string name]
         {
-            get { return (SequenceElement)BaseGet(nom); }
+            get { return (SequenceElement)BaseGet(name); }
         }
 
         public SequenceElement this[int index]

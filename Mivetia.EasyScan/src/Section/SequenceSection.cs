@@ -46,9 +46,9 @@ namespace Mivetia.EasyScan.Section
         /// <summary>
         /// Returns null when no sequence has that name.
         /// </summary>
-        public SequenceElement this[string nom]
+        public SequenceElement this[string name]
         {
-            get { return Sequences[nom]; }
+            get { return Sequences[name]; }
         }
 
         protected override ConfigurationPropertyCollection Properties

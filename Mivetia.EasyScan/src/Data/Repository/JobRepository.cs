@@ -285,11 +285,11 @@ namespace Mivetia.EasyScan.Data.Repository
 
                 foreach (string file in fileList)
                 {
-                    string dd = System.IO.Path.GetFileNameWithoutExtension(file);
+                    string fileDate = System.IO.Path.GetFileNameWithoutExtension(file);
 
                     DateTime date;
                     //won't enter if the file name doesn't match the date format
-                    if (DateTime.TryParseExact(dd, ClosedJobFileNameFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                    if (DateTime.TryParseExact(fileDate, ClosedJobFileNameFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
                     {                        
                         // The month gap counts whole calendar months, for example from November
                         // 2023 to February 2024 it is 2 - 11 + 12 * 1 = 3.

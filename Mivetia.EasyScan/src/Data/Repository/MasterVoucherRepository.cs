@@ -45,19 +45,19 @@ namespace Mivetia.EasyScan.Data.Repository
             {
                 // The file has no header row, so every line is a voucher entry; a missing file
                 // yields an empty list and no error.
-                List<string[]> newList = CsvHelper.ReadCsv(false).ToList();
+                List<string[]> csvResult = CsvHelper.ReadCsv(false).ToList();
 
                 entity.MasterVouchers = new List<MasterVoucher>();
-                for (int i = 0; i < newList.Count; i++)
+                for (int i = 0; i < csvResult.Count; i++)
                 {
                     // The first column is the voucher type; the remaining columns become the other
                     // accepted products of that type.
-                    string masterVoucherType = newList[i][0];
+                    string masterVoucherType = csvResult[i][0];
                     // The display name comes from a resource keyed "Type" plus the type, so type 5
                     // looks up "Type5".
                     string masterVoucherName = MasterVoucherLabels.ResourceManager.GetString(string.Format("Type{0}", masterVoucherType));
                  
-                    entity.MasterVouchers.Add(new MasterVoucher(masterVoucherType, masterVoucherName, newList[i].Skip(1).ToList()));
+                    entity.MasterVouchers.Add(new MasterVoucher(masterVoucherType, masterVoucherName, csvResult[i].Skip(1).ToList()));
                 }
             }
             catch (Exception ex)

@@ -62,7 +62,7 @@ namespace Mivetia.EasyScan.Data.Serialize
 
                 // Lazy: the lines are already read, but splitting runs each time the result is
                 // enumerated.
-                return dataLines.Select(row => row.Select(col => col).ToArray());
+                return dataLines;
             }
 
             return new List<string[]>();

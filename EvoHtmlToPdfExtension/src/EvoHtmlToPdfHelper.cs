@@ -299,9 +299,9 @@ namespace EvoHtmlToPdfExtension
             if (!string.IsNullOrWhiteSpace(template) && model != null)
             {
                 var contentRegex = new Regex(@"\[(?<content>[^\[\]]*(?:\[[^\[\]]*\][^\[\]]*)*)\]");
-                bool doWhile = false;
+                bool done = false;
                 int matchesCount = 0;
-                while (!doWhile)
+                while (!done)
                 {
                     var matches = contentRegex.Matches(template);
                     matchesCount = matches.Count;
@@ -417,7 +417,7 @@ namespace EvoHtmlToPdfExtension
                     // If the stop test is true on the first pass, matchesCount is compared with
                     // the count taken at the start of the same pass.
                     matches = contentRegex.Matches(template);
-                    doWhile = matches.Count == 0 || matches.Count == matchesCount;
+                    done = matches.Count == 0 || matches.Count == matchesCount;
                 }
             }
             return template;

@@ -78,11 +78,11 @@ namespace Mivetia.EasyScan.UI.Models.MyData
         /// </summary>
         public ContractModel SetProperty(Expression<Func<ContractModel, object>> property, object value)
         {
-            PropertyInfo messageProperty = null;
-            if (property.Body is MemberExpression) messageProperty = ((property.Body as MemberExpression).Member as PropertyInfo);
-            else messageProperty = (((UnaryExpression)property.Body).Operand as MemberExpression).Member as PropertyInfo;
+            PropertyInfo propertyInfo = null;
+            if (property.Body is MemberExpression) propertyInfo = ((property.Body as MemberExpression).Member as PropertyInfo);
+            else propertyInfo = (((UnaryExpression)property.Body).Operand as MemberExpression).Member as PropertyInfo;
 
-            messageProperty.SetValue(this, value, null);
+            propertyInfo.SetValue(this, value, null);
             return this;
         }
     }

@@ -24,7 +24,7 @@ namespace Mivetia.EasyScan.UI.Models.MyData {
         private string _extraInfo;
         private ObservableCollection<ContractModel> _contracts;
         private string _saveFolderPath;
-        private string _language;
+        private string _selectedLanguage;
         private int _monthBeforeDelete;
         private string _profileName;
 
@@ -150,10 +150,10 @@ namespace Mivetia.EasyScan.UI.Models.MyData {
         }
 
         public string SelectedLanguage {
-            get { return _language; }
+            get { return _selectedLanguage; }
             set {
-                if (value != _language) {
-                    _language = value;
+                if (value != _selectedLanguage) {
+                    _selectedLanguage = value;
                     RaisePropertyChanged("SelectedLanguage");
                 }
             }

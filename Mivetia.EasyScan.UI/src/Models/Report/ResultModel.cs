@@ -152,10 +152,10 @@ namespace Mivetia.EasyScan.UI.Models.Report
         /// </summary>
         public ResultModel SetProperty(Expression<Func<ResultModel, object>> property, object value)
         {
-            PropertyInfo messageProperty = null;
-            if (property.Body is MemberExpression) messageProperty = (((MemberExpression)property.Body).Member as PropertyInfo);
-            else messageProperty = (((UnaryExpression)property.Body).Operand as MemberExpression).Member as PropertyInfo;
-            messageProperty.SetValue(this, value, null);
+            PropertyInfo propertyInfo = null;
+            if (property.Body is MemberExpression) propertyInfo = (((MemberExpression)property.Body).Member as PropertyInfo);
+            else propertyInfo = (((UnaryExpression)property.Body).Operand as MemberExpression).Member as PropertyInfo;
+            propertyInfo.SetValue(this, value, null);
             return this;
         }
     }

@@ -79,7 +79,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
 
             // Every editing command is disabled while an old job is shown, so edits always go to
             // _job and never to _oldJob.
-            _addVoucherCommand = new RelayCommand<string>(AddVoucherAction, (str) => CanEditCurrentJob());
+            _addVoucherCommand = new RelayCommand<string>(AddVoucherAction, (opticalLine) => CanEditCurrentJob());
 
             _eraseLastVoucherCommand = new RelayCommand(EraseLastVoucherAction, () => CanExecuteEraseLastVoucherAction() && CanEditCurrentJob());
 
@@ -331,13 +331,13 @@ namespace Mivetia.EasyScan.UI.ViewModel.Main
             return _job.VoucherRead > 0;
         }
 
-        private void AddVoucherAction(string str)
+        private void AddVoucherAction(string opticalLine)
         {
-            if (!string.IsNullOrWhiteSpace(str) && str.Length <= MaxOpticalLineLength)
+            if (!string.IsNullOrWhiteSpace(opticalLine) && opticalLine.Length <= MaxOpticalLineLength)
             {
                 try
                 {
-                    var line = _job.AddVoucher(new Voucher(str));
+                    var line = _job.AddVoucher(new Voucher(opticalLine));
                     _job.Save();
                     // The input box is cleared only after a successful save, so a failed voucher
                     // stays in the box for correction.

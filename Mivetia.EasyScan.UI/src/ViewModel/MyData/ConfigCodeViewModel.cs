@@ -49,13 +49,13 @@ namespace Mivetia.EasyScan.UI.ViewModel.MyData
             }
 
             _addContractCommand = new RelayCommand<string>(
-                (str) =>
+                (code) =>
             {
                 // Blank input is ignored completely: no log line is written and the input box is
                 // not cleared.
-                if (!String.IsNullOrWhiteSpace(str))
+                if (!String.IsNullOrWhiteSpace(code))
                 {
-                    var configurationCode = ConfigurationCodeHelper.ValidateConfigurationCode(str);
+                    var configurationCode = ConfigurationCodeHelper.ValidateConfigurationCode(code);
                     string resultMessage = String.Empty;
                     if (configurationCode.Status == ConfigurationCodeStatus.Correct)
                     {
@@ -110,9 +110,9 @@ namespace Mivetia.EasyScan.UI.ViewModel.MyData
 
                     // Result is append-only, and a null Result starts an empty builder. The input
                     // is cleared after every attempt, whether it was accepted or rejected.
-                    StringBuilder sd = new StringBuilder(Result);
-                    sd.AppendLine(String.Format("{0}. {1}", DateTime.Now, resultMessage));
-                    Result = sd.ToString();
+                    StringBuilder sb = new StringBuilder(Result);
+                    sb.AppendLine(String.Format("{0}. {1}", DateTime.Now, resultMessage));
+                    Result = sb.ToString();
                     ConfigCode = String.Empty;
                 }
             });

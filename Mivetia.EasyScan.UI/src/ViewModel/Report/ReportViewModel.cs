@@ -47,7 +47,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
         private ObservableCollection<string> _fromDates;
         private ObservableCollection<string> _toDates;
         private ObservableCollection<string> _contractTypes;
-        private ObservableCollection<string> _Identifiers;
+        private ObservableCollection<string> _identifiers;
         private RelayCommand _searchCommand;
         private RelayCommand _printSummaryReportCommand;
         private RelayCommand _printDetailedReportCommand;
@@ -143,7 +143,6 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
                   .Distinct()
                   .Where(x => x >= DateTime.Today)
                   .OrderBy(x => x)
-                  .Select(x => x)
                   .First()
                   .ToString(DateFormat, CultureInfo.InvariantCulture);
 
@@ -243,14 +242,14 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
       {
         get
         {
-          return _Identifiers;
+          return _identifiers;
         }
 
         set
         {
-          if (value != _Identifiers)
+          if (value != _identifiers)
           {
-            _Identifiers = value;
+            _identifiers = value;
             RaisePropertyChanged("Identifiers");
           }
         }
@@ -477,7 +476,7 @@ namespace Mivetia.EasyScan.UI.ViewModel.Report
             {
                 // Sorted by type code, so report rows follow ascending code order as strings; the
                 // order also decides which master claims a shared product first.
-                return _masterVouchersAvailable.OrderBy(x => x.MasterVoucherType).OrderBy(x => x.MasterVoucherType).ToList();
+                return _masterVouchersAvailable.OrderBy(x => x.MasterVoucherType).ToList();
             }
             else
             {
